@@ -293,8 +293,9 @@ public class NewsManager : MonoBehaviour
     }
     
     /// <summary>
-    /// Finds the first "key": in the item and skips spaces and quotes after it. A quoted value runs
-    /// until an unescaped quote; an unquoted value runs until ',' or '}'. A missing key gives "".
+    /// Finds the first "key": in the item and skips spaces and the opening quote after it. A quoted
+    /// value runs until an unescaped quote; an unquoted value runs until ',' or '}'. A missing key
+    /// gives "".
     /// </summary>
     private string ExtractJsonValue(string json, string key)
     {
@@ -303,7 +304,8 @@ public class NewsManager : MonoBehaviour
         if (index == -1) return "";
         
         int start = index + pattern.Length;
-        while (start < json.Length && (json[start] == ' ' || json[start] == '"')) start++;
+        while (start < json.Length && json[start] == ' ') start++;
+        if (start < json.Length && json[start] == '"') start++;
         if (start >= json.Length) return "";
         
         int end = start;

@@ -17,8 +17,9 @@ public class SlowRotateZ : MonoBehaviour
         // Рассчитываем угол поворота за текущий кадр с учетом скорости и времени
         float rotationAmount = rotationSpeed * Time.deltaTime;
 
-        // Меняем знак угла, если нужно вращение против часовой стрелки
-        if (!clockwise)
+        // Положительный угол по Z вращает против часовой стрелки на экране,
+        // поэтому меняем знак угла, если нужно вращение по часовой стрелке
+        if (clockwise)
         {
             rotationAmount = -rotationAmount;
         }

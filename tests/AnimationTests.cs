@@ -54,7 +54,7 @@ public class AnimationTests : Stage
         counter.clockwise = false;
 
         Frames(10);
-        Assert.Equal(10f, clockwise.transform.localEulerAngles.z, 3);
-        Assert.Equal(350f, counter.transform.localEulerAngles.z, 3);
+        Assert.Equal(350f, clockwise.transform.localEulerAngles.z, 3);
+        Assert.Equal(10f, counter.transform.localEulerAngles.z, 3);
     }
 }
