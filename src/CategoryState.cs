@@ -8,7 +8,7 @@ public enum CategoryState
     Active
 }
 /// <summary>
-/// The explicit numbers are likely stored or serialized, so keep them unchanged.
+/// Scenes and prefabs store these values by number, so the explicit numbers stay unchanged.
 /// </summary>
 public enum UIColorType
 {
