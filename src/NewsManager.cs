@@ -171,19 +171,19 @@ public class NewsManager : MonoBehaviour
         string commonDate = LauncherJson.GetString(raw, "date") ?? "";
         if (lang == "ru")
         {
-            string t = LauncherJson.GetString(raw, "title");
-            string x = LauncherJson.GetString(raw, "text");
-            if (string.IsNullOrEmpty(t) && string.IsNullOrEmpty(x)) return null;
-            return new NewsItem { title = t ?? "", date = commonDate, text = x ?? "" };
+            string title = LauncherJson.GetString(raw, "title");
+            string text = LauncherJson.GetString(raw, "text");
+            if (string.IsNullOrEmpty(title) && string.IsNullOrEmpty(text)) return null;
+            return new NewsItem { title = title ?? "", date = commonDate, text = text ?? "" };
         }
         // The first code whose title or text is non-empty wins, even if the other field is empty.
         foreach (string code in TranslationChain(lang))
         {
-            string t = LauncherJson.GetString(raw, "title_" + code);
-            string x = LauncherJson.GetString(raw, "text_" + code);
-            string d = LauncherJson.GetString(raw, "date_" + code);
-            if (!string.IsNullOrEmpty(t) || !string.IsNullOrEmpty(x))
-                return new NewsItem { title = t ?? "", date = d ?? commonDate, text = x ?? "" };
+            string title = LauncherJson.GetString(raw, "title_" + code);
+            string text = LauncherJson.GetString(raw, "text_" + code);
+            string date = LauncherJson.GetString(raw, "date_" + code);
+            if (!string.IsNullOrEmpty(title) || !string.IsNullOrEmpty(text))
+                return new NewsItem { title = title ?? "", date = date ?? commonDate, text = text ?? "" };
         }
         return null;
     }
